@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CFX_AutodestructWhenNoChildren : MonoBehaviour
+{
+	void Update ()
+	{
+		if(transform.childCount == 0)
+		{
+			GameObject.Destroy(gameObject);
+		}
+	}
+}
