@@ -92,7 +92,7 @@ public class MenuManager : MonoBehaviour
 
     public Button AudioSettingsButton;
     public int AudioType;
-    public Sprite[] AudioSettingsIcons = new Sprite[2];
+    public Sprite[] AudioSettingsIcons = new Sprite[6];
 
     public Button LanguageSettingsButton;
     public int LanguageType;
@@ -100,7 +100,7 @@ public class MenuManager : MonoBehaviour
 
     //SoundFX
 
-    public AudioClip[] playSFX = new AudioClip[2];
+    public AudioClip[] playSFX = new AudioClip[10];
     //0 audioOpen
     //1 audioClose
 
@@ -576,8 +576,7 @@ public float deltaTime = 0.0f;
 
     public  void ChangeAudioSettings()
     {
-        // Cycles 0 through 5, covering volume in steps of 0.2 from 0 to 1. Six icons are needed,
-        // though the array is declared with two.
+        // Cycles 0 through 5, covering volume in steps of 0.2 from 0 to 1, with an icon for each.
         if (AudioType < 5)
         {
             AudioType = AudioType + 1;

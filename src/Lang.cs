@@ -1,0 +1,6 @@
+namespace Lang
+{
+    public class Lang
+    {
+    }
+}
