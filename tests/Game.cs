@@ -7,20 +7,17 @@ using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-// Loads the example's scene as the start does, with cleared PlayerPrefs; ads.example answers nothing
-// unless a test starts the ad server's replacement.
+// Loads the example's scene as the start does, with cleared PlayerPrefs; ads.example is reached at
+// AdPort, where nothing answers unless a test starts the ad server's replacement there.
 static class Game
 {
-    static Game()
-    {
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + FreePort());
-    }
-
+    public static int AdPort = FreePort();
     public static MenuManager MM => MenuManager.MM;
     public static GameManager GM => GameManager.GM;
 
     public static void Load(params (string key, int value)[] prefs)
     {
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + AdPort);
         PlayerPrefs.DeleteAll();
         foreach (var (key, value) in prefs)
         {
