@@ -36,8 +36,9 @@ while ((line = Console.ReadLine()) != null)
     {
         foreach (GameObject o in Engine.objects.Where(o => o.activeInHierarchy && o.name.StartsWith(words.Length > 1 ? words[1] : "")))
         {
+            Text text = o.GetComponent<Text>();
             Image image = o.GetComponent<Image>();
-            Console.WriteLine(o.name + (o.GetComponent<Text>() != null ? " text=\"" + o.GetComponent<Text>().text + "\"" : "")
+            Console.WriteLine(o.name + (text != null ? " text=\"" + text.text + "\"" : "")
                 + (image != null ? " sprite=" + (image.overrideSprite ?? image.sprite)?.name : "")
                 + " position=" + o.transform.position + " rotation=" + o.transform.eulerAngles);
         }

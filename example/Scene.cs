@@ -19,8 +19,9 @@ public static class Scene
         GameObject romork = Make("Romork", typeof(Rigidbody), typeof(RemorkConnection));
         romork.transform.position = new Vector3(30, 0, 40);
         gm.rbRomork = romork.GetComponent<Rigidbody>();
-        romork.GetComponent<RemorkConnection>().RemorkHook = Make("RemorkHook");
-        romork.GetComponent<RemorkConnection>().RemorkHook.transform.parent = romork.transform;
+        RemorkConnection connection = romork.GetComponent<RemorkConnection>();
+        connection.RemorkHook = Make("RemorkHook");
+        connection.RemorkHook.transform.parent = romork.transform;
         gm.Levels = new GameObject[60];
         for (int i = 0; i < gm.Levels.Length; i++)
         {
@@ -28,16 +29,16 @@ public static class Scene
             gm.Levels[i].transform.position = new Vector3(i % 10 * 50 - 225, 0, i / 10 * 50 + 100);
         }
 
-        GameObject admatris = Make("AdMatris", typeof(AdMatris), typeof(Renderer));
-        admatris.GetComponent<AdMatris>().AdvertiseGUI = Make("AdvertiseGUI");
-        admatris.GetComponent<AdMatris>().AdvertiseButton = Make("AdvertiseButton", typeof(Image));
-        admatris.GetComponent<AdMatris>().AdvertiseButton.transform.parent = admatris.GetComponent<AdMatris>().AdvertiseGUI.transform;
+        AdMatris admatris = Make("AdMatris", typeof(AdMatris), typeof(Renderer)).GetComponent<AdMatris>();
+        admatris.AdvertiseGUI = Make("AdvertiseGUI");
+        admatris.AdvertiseButton = Make("AdvertiseButton", typeof(Image));
+        admatris.AdvertiseButton.transform.parent = admatris.AdvertiseGUI.transform;
         Make("AdvertiseSystem", typeof(AdvertiseSystem), typeof(Renderer)).GetComponent<AdvertiseSystem>().AdvertiseGUI = Make("AdvertiseSystemGUI", typeof(Image));
 
         GameObject menu = Make("Menu", typeof(MenuManager), typeof(AudioSource));
         MenuManager mm = menu.GetComponent<MenuManager>();
         mm.GameManagerObject = manager;
-        mm.AdMatrisObject = admatris;
+        mm.AdMatrisObject = admatris.gameObject;
         mm.txt_parkingTime = Make("txt_parkingTime", typeof(Text), typeof(Animator));
         mm.txt_FooterDescription_Garage = Make("txt_FooterDescription_Garage", typeof(Text));
         mm.LevelInfoAnimation = Make("LevelInfoAnimation", typeof(Animator));

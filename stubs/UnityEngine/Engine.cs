@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameStep = 1f / 60;
+        const float FrameStep = 1f / 60;
         public static List<GameObject> objects = new List<GameObject>();
         internal static List<Component> pending = new List<Component>();
         internal static List<Object> destroying = new List<Object>();
