@@ -59,12 +59,18 @@ public class AdMatris : MonoBehaviour
 
         yield return www;
 
+        if (www.error != null)
+        {
+            Debug.Log("ERROR: " + www.error);
+            yield break;
+        }
+
         OpenAdvertiseScreen();
 
         Renderer renderer = GetComponent<Renderer>();
         renderer.material.mainTexture = www.texture;
 
-        Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, 559, 386), new Vector2(.5f, .5f), 100);
+        Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(.5f, .5f), 100);
         AdvertiseButton.gameObject.GetComponent<Image>().sprite = sprite;
         
     }

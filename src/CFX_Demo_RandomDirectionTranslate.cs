@@ -10,7 +10,7 @@ public class CFX_Demo_RandomDirectionTranslate : MonoBehaviour
 	
 	void Start()
 	{
-		dir = new Vector3(Random.Range(0.0f, 360.0f), Random.Range(0.0f, 360.0f), Random.Range(0.0f, 360.0f)).normalized;
+		dir = new Vector3(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f)).normalized;
 		dir.Scale(axis);
 		dir += baseDir;
 	}

@@ -255,11 +255,11 @@ public float deltaTime = 0.0f;
 
     IEnumerator WaitForAds()
     {
-        // Above 60 on adTimer, waits 2 seconds before the ad. WaitForSeconds uses scaled time, so
-        // with timeScale 0 from a time fail it does not finish until time resumes.
+        // Above 60 on adTimer, waits 2 seconds before the ad, in real time, so a time fail's
+        // timeScale 0 does not hold it back.
         if(GameManager.GM.adTimer > 60)
         {
-            yield return new WaitForSeconds(2.0f);
+            yield return new WaitForSecondsRealtime(2.0f);
             GameManager.GM.OpenGoogleAds ();
             FailScreenMenuButton.SetActive(true);
             FailScreenRetryButton.SetActive(true);
@@ -827,11 +827,19 @@ public float deltaTime = 0.0f;
     
     IEnumerator WaitForSecond()
     {
-        // The 2-second delay is in scaled time; the first coin tick follows it directly.
+        // The 2-second delay is in scaled time; the first coin tick follows it directly, or the
+        // buttons where no coins were earned.
         yield return new WaitForSeconds(2.0f);
 
         coinAnim = true;
-        CoinAnim();
+        if(coinAnimLoop > 0)
+        {
+            CoinAnim();
+        }
+        else
+        {
+            OpenSuccessScreenButtons();
+        }
     }
 
     private float calculateFreq = 1.0f;
@@ -850,8 +858,7 @@ public float deltaTime = 0.0f;
 
         PlaySFX(4);//coin sound
 
-        // The buttons return only when the count reaches 0. An EarnedCoin of 0 still runs one
-        // tick, so the count ends at -1.
+        // The buttons return only when the count reaches 0.
         if(coinAnimLoop <= 0)
         {
             txt_EarnedCoin.text = string.Empty;

@@ -26,6 +26,7 @@ namespace UnityEngine
             public IEnumerator body;
             public int frame;
             public float wakeAt;
+            public bool realtime;
             public bool endOfFrame;
         }
 
@@ -48,6 +49,7 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = FrameStep * Time.timeScale;
             Time.time += Time.deltaTime;
+            Time.realtimeSinceStartup += FrameStep;
             foreach (Component c in pending.ToArray())
             {
                 if (c.state == 0 && c.gameObject.activeInHierarchy)
@@ -110,7 +112,7 @@ namespace UnityEngine
         {
             foreach (Routine r in routines.ToArray())
             {
-                if (r.endOfFrame == endOfFrame && (endOfFrame || r.frame < frame && Time.time >= r.wakeAt))
+                if (r.endOfFrame == endOfFrame && (endOfFrame || r.frame < frame && (r.realtime ? Time.realtimeSinceStartup : Time.time) >= r.wakeAt))
                 {
                     routines.Remove(r);
                     if (r.owner != null)
@@ -136,7 +138,9 @@ namespace UnityEngine
                 return;
             }
             r.frame = frame;
-            r.wakeAt = r.body.Current is WaitForSeconds wait ? Time.time + wait.seconds : 0;
+            r.realtime = r.body.Current is WaitForSecondsRealtime;
+            r.wakeAt = r.body.Current is WaitForSeconds wait ? Time.time + wait.seconds
+                : r.body.Current is WaitForSecondsRealtime real ? Time.realtimeSinceStartup + real.seconds : 0;
             r.endOfFrame = r.body.Current is WaitForEndOfFrame;
             routines.Add(r);
         }
@@ -197,6 +201,7 @@ namespace UnityEngine
         public static float time;
         public static float deltaTime;
         public static float timeScale = 1;
+        public static float realtimeSinceStartup;
     }
 
     public enum KeyCode
@@ -225,6 +230,16 @@ namespace UnityEngine
         public float seconds;
 
         public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+
+    public class WaitForSecondsRealtime
+    {
+        public float seconds;
+
+        public WaitForSecondsRealtime(float seconds)
         {
             this.seconds = seconds;
         }

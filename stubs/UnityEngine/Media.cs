@@ -2,8 +2,10 @@
 // (Unity is not rebuilt): plain data where the engine would render or simulate; what a device would
 // do prints one line; WWW makes a real HTTP GET.
 using System;
+using System.Buffers.Binary;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -30,6 +32,8 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
+        public int width;
+        public int height;
     }
 
     public class Sprite : Object
@@ -132,7 +136,14 @@ namespace UnityEngine
             try
             {
                 using HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-                text = client.GetStringAsync(url).Result;
+                byte[] bytes = client.GetByteArrayAsync(url).Result;
+                text = Encoding.UTF8.GetString(bytes);
+                // A PNG gives its size in the header: width and height, big-endian, from byte 16.
+                if (bytes.Length >= 24 && Encoding.ASCII.GetString(bytes, 1, 3) == "PNG")
+                {
+                    texture.width = BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(16));
+                    texture.height = BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(20));
+                }
             }
             catch (Exception e)
             {
