@@ -71,7 +71,7 @@ public class AdMatris : MonoBehaviour
         renderer.material.mainTexture = www.texture;
 
         Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(.5f, .5f), 100);
-        AdvertiseButton.gameObject.GetComponent<Image>().sprite = sprite;
+        AdvertiseButton.GetComponent<Image>().sprite = sprite;
         
     }
 

@@ -27,7 +27,7 @@ public class AdvertiseSystem : MonoBehaviour
 		renderer.material.mainTexture = www.texture;
 
 		Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(.5f, .5f), 100);
-		AdvertiseGUI.gameObject.GetComponent<Image>().sprite = sprite;
+		AdvertiseGUI.GetComponent<Image>().sprite = sprite;
 
 	}
 

@@ -267,7 +267,7 @@ public float deltaTime = 0.0f;
 
         else
         {  
-             AdMatrisObject.gameObject.SendMessage("Processing");
+             AdMatrisObject.SendMessage("Processing");
              FailScreenMenuButton.SetActive(true);
              FailScreenRetryButton.SetActive(true);
         }
@@ -749,7 +749,7 @@ public float deltaTime = 0.0f;
         lastParkingTime = 3;
 
         txt_parkingTime.SetActive(true);
-        txt_parkingTime.gameObject.GetComponent<Animator>().SetBool("Start", true);
+        txt_parkingTime.GetComponent<Animator>().SetBool("Start", true);
 
         // Zero makes the first tick happen on the next Update, which shows "Parking... 2" straight
         // away.
@@ -763,7 +763,7 @@ public float deltaTime = 0.0f;
     {
         lastParkingTime = 3;
 
-        txt_parkingTime.gameObject.GetComponent<Animator>().SetBool("Start", false);
+        txt_parkingTime.GetComponent<Animator>().SetBool("Start", false);
 
         txt_parkingTime.SetActive(false);
 
@@ -812,7 +812,7 @@ public float deltaTime = 0.0f;
 
                 lastParkingTime = lastParkingTime-1;
 
-                txt_parkingTime.gameObject.GetComponent<Text>().text = "Parking... "+lastParkingTime.ToString();
+                txt_parkingTime.GetComponent<Text>().text = "Parking... "+lastParkingTime.ToString();
 
                 if(lastParkingTime <1)
                 {
@@ -1032,7 +1032,7 @@ public float deltaTime = 0.0f;
         LevelInfoAnimation.SetActive(false);
         txt_LevelInfo.text = "LEVEL" + " "  + GameManager.GM.LevelID.ToString();
         LevelInfoAnimation.SetActive(true);
-        LevelInfoAnimation.gameObject.GetComponent<Animator>().SetBool("Start", true);
+        LevelInfoAnimation.GetComponent<Animator>().SetBool("Start", true);
     }
 
 
@@ -1040,7 +1040,7 @@ public float deltaTime = 0.0f;
     IEnumerator StartCoinAnimation()
     {
         yield return new WaitForEndOfFrame();
-        CoinAnimation.gameObject.GetComponent<Animator>().SetBool("Start", true);
+        CoinAnimation.GetComponent<Animator>().SetBool("Start", true);
 
         yield return null;
     }
@@ -1048,7 +1048,7 @@ public float deltaTime = 0.0f;
     IEnumerator StopCoinAnimation()
     {
         yield return new WaitForEndOfFrame();
-        CoinAnimation.gameObject.GetComponent<Animator>().SetBool("Start", false);
+        CoinAnimation.GetComponent<Animator>().SetBool("Start", false);
 
         yield return null;
     }
@@ -1120,7 +1120,7 @@ public float deltaTime = 0.0f;
     {
         for(int i = 0 ; i < Pages.Length ; i++)
         {
-            Pages[i].gameObject.SetActive(false);
+            Pages[i].SetActive(false);
         }
 
         
@@ -1202,7 +1202,7 @@ public float deltaTime = 0.0f;
     {
         for(int i = 0 ; i < GarageCarModels.Length ; i++)
         {
-            GarageCarModels[i].gameObject.SetActive(false);
+            GarageCarModels[i].SetActive(false);
         }
     }
 
