@@ -77,11 +77,11 @@ public class AdMatris : MonoBehaviour
 
     void Processjson(string jsonString)
     {
-        JsonData jsonvale = JsonMapper.ToObject(jsonString);
+        JsonData jsonValue = JsonMapper.ToObject(jsonString);
 
         JSONRead jsonread = new JSONRead();
 
-        jsonread.title = jsonvale["title"].ToString();
+        jsonread.title = jsonValue["title"].ToString();
 
         jsonread.gameID = new ArrayList();
         jsonread.gameTitle = new ArrayList();
@@ -89,13 +89,13 @@ public class AdMatris : MonoBehaviour
         jsonread.gameLink = new ArrayList();
         jsonread.ads = new ArrayList();
 
-        for (int i = 0; i < jsonvale["Links"].Count; i++)
+        for (int i = 0; i < jsonValue["Links"].Count; i++)
         {
-            jsonread.gameID.Add(jsonvale["Links"][i]["id"].ToString());
-            jsonread.gameTitle.Add(jsonvale["Links"][i]["title"].ToString());
-            jsonread.imageLink.Add(jsonvale["Links"][i]["image"].ToString());
-            jsonread.gameLink.Add(jsonvale["Links"][i]["link"].ToString());
-            jsonread.ads.Add(jsonvale["Links"][i]["ads"].ToString());
+            jsonread.gameID.Add(jsonValue["Links"][i]["id"].ToString());
+            jsonread.gameTitle.Add(jsonValue["Links"][i]["title"].ToString());
+            jsonread.imageLink.Add(jsonValue["Links"][i]["image"].ToString());
+            jsonread.gameLink.Add(jsonValue["Links"][i]["link"].ToString());
+            jsonread.ads.Add(jsonValue["Links"][i]["ads"].ToString());
         }
 
         data_gameID = jsonread.gameID;
